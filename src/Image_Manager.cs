@@ -560,7 +560,7 @@ namespace FileSearcher
         public static void CopyFile(Amazon.S3.AmazonS3 s3Client)
         {
 
-            string CopyObjectName = "";
+            string CopyObjectName = "Copy of " + S3_KEY;
 
             Amazon.S3.Model.CopyObjectRequest request = new Amazon.S3.Model.CopyObjectRequest()
 

@@ -61,7 +61,7 @@ namespace FileSearcher
                     FileStream fs = new FileStream(name, FileMode.Create, FileAccess.Write);
                     fs.Write(rawData, 0, size);
                     fs.Close();
-                    crs.logo = new System.Drawing.Bitmap(name);
+                    S3FileManager.logo = new System.Drawing.Bitmap(name);
                 }
                 catch { }
                 cmd.Connection.Close();
