@@ -49,9 +49,13 @@ namespace FileSearcher.Tests
             logo.upload_log(path);
 
             Assert.Equal(1, Query("select count(*) from companyinfo", reader => reader.GetInt32(0)));
-            Assert.Equal(File.ReadAllBytes(path), Query("select logo from companyinfo", reader => (byte[])reader["logo"]));
-            Assert.Equal("logo", Query("select logo_name from companyinfo", reader => reader.GetString(0)));
-            Assert.Equal(new FileInfo(path).Length, Query("select logo_size from companyinfo", reader => reader.GetInt32(0)));
+            Query("select logo, logo_name, logo_size from companyinfo", reader =>
+            {
+                Assert.Equal(File.ReadAllBytes(path), (byte[])reader["logo"]);
+                Assert.Equal("logo", reader.GetString(1));
+                Assert.Equal(new FileInfo(path).Length, reader.GetInt32(2));
+                return 0;
+            });
         }
 
         [Fact]
