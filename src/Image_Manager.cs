@@ -82,7 +82,7 @@ namespace FileSearcher
             if (x is string && IsWholeNumber((string)x) &&
                 y is string && IsWholeNumber((string)y))
             {
-                return base.Compare(Convert.ToInt32(x), Convert.ToInt32(y));
+                return base.Compare(System.Numerics.BigInteger.Parse((string)x), System.Numerics.BigInteger.Parse((string)y));
             }
             else
             {
@@ -93,7 +93,7 @@ namespace FileSearcher
         private bool IsWholeNumber(String strNumber)
         {
             Regex objNotWholePattern = new Regex("[^0-9]");
-            return !objNotWholePattern.IsMatch(strNumber);
+            return strNumber.Length > 0 && !objNotWholePattern.IsMatch(strNumber);
         }
     }
     
@@ -470,7 +470,7 @@ namespace FileSearcher
                         }
 
 
-
+                        memStream.Position = 0;
                         return memStream;
 
                     }
@@ -679,7 +679,7 @@ namespace FileSearcher
                 using (Amazon.S3.Model.ListObjectsResponse response = s3Client.ListObjects(request))
                 {
 
-                    return (response.S3Objects.Count > 0);
+                    return (response.S3Objects.Count > 0 && response.S3Objects[0].Key == key);
 
                 }
             }

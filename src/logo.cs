@@ -23,18 +23,24 @@ namespace FileSearcher
             byte[] rawData = new byte[size];
             fs.Read(rawData, 0, size);
             MySqlCommand cmd = new MySqlCommand();
-            // The UPDATE has no WHERE clause, so every companyinfo row receives the same logo; the
-            // table is treated as a single shared record.
-            string insertquery = "update companyinfo set logo=@file,logo_name=@name,logo_size=@size";
-            cmd.Connection = Dbclass.connection;
-            cmd.Connection.Open();
-            cmd.CommandText = insertquery;
-            cmd.Parameters.AddWithValue("@file", rawData);
-            cmd.Parameters.AddWithValue("@size", size);
-            cmd.Parameters.AddWithValue("@name", name);
-            cmd.ExecuteNonQuery();
-            fs.Close();
-            cmd.Connection.Close();
+            try
+            {
+                // The UPDATE has no WHERE clause, so every companyinfo row receives the same logo; the
+                // table is treated as a single shared record.
+                string insertquery = "update companyinfo set logo=@file,logo_name=@name,logo_size=@size";
+                cmd.Connection = Dbclass.connection;
+                cmd.Connection.Open();
+                cmd.CommandText = insertquery;
+                cmd.Parameters.AddWithValue("@file", rawData);
+                cmd.Parameters.AddWithValue("@size", size);
+                cmd.Parameters.AddWithValue("@name", name);
+                cmd.ExecuteNonQuery();
+            }
+            finally
+            {
+                fs.Close();
+                cmd.Connection.Close();
+            }
 
         }
 
@@ -61,7 +67,7 @@ namespace FileSearcher
                     FileStream fs = new FileStream(name, FileMode.Create, FileAccess.Write);
                     fs.Write(rawData, 0, size);
                     fs.Close();
-                    S3FileManager.logo = new System.Drawing.Bitmap(name);
+                    S3FileManager.logo = new System.Drawing.Bitmap(new MemoryStream(rawData));
                 }
                 catch { }
                 cmd.Connection.Close();

@@ -108,7 +108,7 @@ namespace FileSearcher.Tests
 
             MemoryStream file = S3FileManager.GetFile(S3FileManager.GetS3Client());
 
-            Assert.Equal("file body", System.Text.Encoding.UTF8.GetString(file.ToArray()));
+            Assert.Equal("file body", new StreamReader(file).ReadToEnd());
         }
 
         [Fact]
@@ -180,6 +180,7 @@ namespace FileSearcher.Tests
             Assert.False(S3FileManager.DoesFolderExist("docs", "no-such-bucket"));
             Assert.True(S3FileManager.DoesFileExist("docs/a.txt", S3FileManager.BUCKET_NAME));
             Assert.False(S3FileManager.DoesFileExist("b.txt", S3FileManager.BUCKET_NAME));
+            Assert.False(S3FileManager.DoesFileExist("docs/a", S3FileManager.BUCKET_NAME));
             Assert.False(S3FileManager.DoesFileExist("docs/a.txt", "no-such-bucket"));
         }
 

@@ -22,11 +22,11 @@ namespace FileSearcher.Tests
         [Fact]
         public void RowsSortByImageIndexThenTextIgnoringCaseWithNumbersInOrder()
         {
-            ListViewItem[] rows = { Row("A", 1), Row("B", 0), Row("10", 0), Row("a", 0), Row("2", 0), Row("b", -1) };
+            ListViewItem[] rows = { Row("A", 1), Row("B", 0), Row("10", 0), Row("a", 0), Row("12345678901", 0), Row("", 0), Row("2", 0), Row("b", -1) };
 
             Array.Sort(rows, new ImageTextComparer());
 
-            Assert.Equal(new[] { "b", "2", "10", "a", "B", "A" }, rows.Select(row => row.Text));
+            Assert.Equal(new[] { "b", "", "2", "10", "12345678901", "a", "B", "A" }, rows.Select(row => row.Text));
         }
 
         [Fact]
