@@ -224,35 +224,15 @@ namespace FileSearcher
         public static String AWSAccessKey;
         public static String AWSSecretKey;
 
-        public static String username
-        {
-            get { return username1; }
-            set { username1 = value; }
-        }
+        public static String username { get; set; }
 
-        public static String parent_id
-        {
-            get { return parent_id1; }
-            set { parent_id1 = value; }
-        }
+        public static String parent_id { get; set; }
 
-        public static int uid
-        {
-            get { return uid1; }
-            set { uid1 = value; }
-        }
+        public static int uid { get; set; }
 
-        public static String usertype
-        {
-            get { return usertype1; }
-            set { usertype1 = value; }
-        }
+        public static String usertype { get; set; }
 
-        public static String foldname
-        {
-            get { return foldname1; }
-            set { foldname1 = value; }
-        }
+        public static String foldname { get; set; }
 
         public static String Caption;
         public static Image logo;
@@ -265,17 +245,6 @@ namespace FileSearcher
             CreateBucket(client);
 
         }
-
-        private static String username1;
-
-        private static String parent_id1;
-
-        private static int uid1;
-
-        private static String usertype1;
-
-        private static String foldname1;
-
 
         public static Amazon.S3.AmazonS3 GetS3Client()
         {
