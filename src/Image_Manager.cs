@@ -104,7 +104,7 @@ namespace FileSearcher
 
         public static bool Check(string localpassword, string passwordInDb)
         {
-            if ((object)localpassword == null)
+            if (localpassword == null)
             {
                 throw new ArgumentException();
             }
@@ -158,7 +158,7 @@ namespace FileSearcher
                 {
                     rn.GetBytes(randomByte);
                 } while (randomByte[0] >= 248);
-                thisNum = randomByte[0] % 62;
+                thisNum = randomByte[0] % validChars.Length;
                 thisVal = validChars.Substring(thisNum, 1);
                 sb.Append(thisVal);
             }
@@ -248,8 +248,6 @@ namespace FileSearcher
 
         public static Amazon.S3.AmazonS3 GetS3Client()
         {
-
-            System.Collections.Specialized.NameValueCollection appConfig = System.Configuration.ConfigurationManager.AppSettings;
 
             Amazon.S3.AmazonS3 s3Client = Amazon.AWSClientFactory.CreateAmazonS3Client(AWSAccessKey, AWSSecretKey);
 
@@ -365,16 +363,14 @@ namespace FileSearcher
 
 
 
-            string demoFileName = fln;
-
-            String filepath = System.IO.Path.GetFullPath(demoFileName);
+            String filepath = System.IO.Path.GetFullPath(fln);
 
             Amazon.S3.Model.PutObjectRequest request = new Amazon.S3.Model.PutObjectRequest();
 
 
             request.WithBucketName(BUCKET_NAME);
 
-            request.WithKey(demoFileName);
+            request.WithKey(fln);
 
 
             request.Timeout = -1;
@@ -410,9 +406,6 @@ namespace FileSearcher
 
                     using (response)
                     {
-
-
-                        long totalByte = 0;
 
 
                         using (BufferedStream bin = new BufferedStream(response.ResponseStream))
@@ -520,7 +513,7 @@ namespace FileSearcher
 
 
 
-                Amazon.S3.Model.S3Response delObjectResponse = Client.DeleteObject(DelObjRequest);
+                Client.DeleteObject(DelObjRequest);
 
 
 
@@ -539,7 +532,7 @@ namespace FileSearcher
                  .WithDestinationKey(CopyObjectName);
 
 
-            Amazon.S3.Model.CopyObjectResponse response = s3Client.CopyObject(request);
+            s3Client.CopyObject(request);
 
 
 
@@ -551,7 +544,7 @@ namespace FileSearcher
 
             // Make object publicly accessible or private
 
-            Amazon.S3.Model.S3Response responseSetACL = s3Client.SetACL(new Amazon.S3.Model.SetACLRequest()
+            s3Client.SetACL(new Amazon.S3.Model.SetACLRequest()
 
                 .WithBucketName(BUCKET_NAME)
 
@@ -593,7 +586,7 @@ namespace FileSearcher
                     .WithContentBody(string.Empty);
             try
             {
-                Amazon.S3.Model.S3Response response = s3Client.PutObject(request);
+                s3Client.PutObject(request);
             }
             catch (Amazon.S3.AmazonS3Exception amazonS3Exception)
             {//log error

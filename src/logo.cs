@@ -15,9 +15,8 @@ namespace FileSearcher
         /// </summary>
         public static void upload_log(string path)
         {
-            string filename = path;
             string name="logo";
-            FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
+            FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
             int size = (int)fs.Length;
 
             byte[] rawData = new byte[size];
