@@ -463,7 +463,7 @@ namespace FileSearcher
 
             Amazon.S3.Model.ListObjectsResponse response = Client.ListObjects(request);
 
-            ListView it = new ListView();
+            ListView fileList = new ListView();
 
             foreach (Amazon.S3.Model.S3Object entry in response.S3Objects)
             {
@@ -490,11 +490,11 @@ namespace FileSearcher
 
                 ListViewItem item = new ListViewItem(value);
 
-                it.Items.Add(item);
+                fileList.Items.Add(item);
 
             }
 
-            return it;
+            return fileList;
 
         }
 

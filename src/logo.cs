@@ -13,7 +13,7 @@ namespace FileSearcher
         /// The logo is always stored under the name "logo", whatever the file is called; size is
         /// the file length in bytes.
         /// </summary>
-        public static void upload_log(string path)
+        public static void upload_logo(string path)
         {
             string name="logo";
             FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
@@ -26,10 +26,10 @@ namespace FileSearcher
             {
                 // The UPDATE has no WHERE clause, so every companyinfo row receives the same logo; the
                 // table is treated as a single shared record.
-                string insertquery = "update companyinfo set logo=@file,logo_name=@name,logo_size=@size";
+                string updatequery = "update companyinfo set logo=@file,logo_name=@name,logo_size=@size";
                 cmd.Connection = Dbclass.connection;
                 cmd.Connection.Open();
-                cmd.CommandText = insertquery;
+                cmd.CommandText = updatequery;
                 cmd.Parameters.AddWithValue("@file", rawData);
                 cmd.Parameters.AddWithValue("@size", size);
                 cmd.Parameters.AddWithValue("@name", name);

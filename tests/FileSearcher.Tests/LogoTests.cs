@@ -41,12 +41,12 @@ namespace FileSearcher.Tests
         }
 
         [Fact]
-        public void UploadLogStoresTheFileUnderTheNameLogo()
+        public void UploadLogoStoresTheFileUnderTheNameLogo()
         {
             ClearLogo();
             string path = MakeImage(3, 2);
 
-            logo.upload_log(path);
+            logo.upload_logo(path);
 
             Assert.Equal(1, Query("select count(*) from companyinfo", reader => reader.GetInt32(0)));
             Query("select logo, logo_name, logo_size from companyinfo", reader =>
@@ -63,7 +63,7 @@ namespace FileSearcher.Tests
         {
             ClearLogo();
             string path = MakeImage(3, 2);
-            logo.upload_log(path);
+            logo.upload_logo(path);
 
             logo.get_logo();
 

@@ -12,7 +12,7 @@ namespace FileSearcher.Tests
         {
             S3FileManagerTests.Start();
             LogoTests.ClearLogo();
-            logo.upload_log(LogoTests.MakeImage(4, 5));
+            logo.upload_logo(LogoTests.MakeImage(4, 5));
             S3FileManager.Main_new();
             foreach (string key in new[] { "b", "10", "A", "2" })
             {
